@@ -505,17 +505,16 @@ public class Car : UnityEngine.MonoBehaviour
 	/// </summary>
 	public virtual System.Collections.IEnumerator NOS()
 	{
-		// A second call during a burn passes this check, because NitrousUsed is only set when the
-		// burn ends.
+		// NitrousUsed is set as the burn starts, so a second call during a burn does nothing.
 		if (NitrousPower > 0 && !NitrousUsed)
 		{
 			NitrousNow = true;
+			NitrousUsed = true;
 			NOSSound.GetComponent<UnityEngine.AudioSource>().Play();
 			MaxEngineTorque = (MaxEngineTorque + NitrousPower);
 			yield return new UnityEngine.WaitForSeconds((NitrousLbs / 3f));
 			MaxEngineTorque = (MaxEngineTorque - NitrousPower);
 			NitrousLbs = 0;
-			NitrousUsed = true;
 			NOSSound.GetComponent<UnityEngine.AudioSource>().Stop();
 			NitrousNow = false;
 		}

@@ -500,6 +500,8 @@ public class Garage : MonoBehaviour
         Blur = false;
         DecalShop = true;
         Arrows.SetActive(true);
+        // The picker is shown here, before Car.SetShopDecal looks it up by name.
+        HUE.SetActive(true);
         Car.GetComponent<Car>().SetShopDecal(d);
     }
 
@@ -577,14 +579,13 @@ public class Garage : MonoBehaviour
     /// </summary>
     public virtual void Back()
     {
-        // EnginePart returns to Engine, but the next block then sees Engine set and closes it as
-        // well. One Back press therefore goes from the dialog all the way to the menu.
+        // EnginePart returns to Engine and the decal shop to Visual; only one layer closes per press.
         if (EnginePart)
         {
             EnginePart = false;
             Engine = true;
         }
-        if (DecalShop)
+        else if (DecalShop)
         {
             DecalShop = false;
             Visual = true;
@@ -592,7 +593,7 @@ public class Garage : MonoBehaviour
             Arrows.SetActive(false);
             Car.GetComponent<Car>().ClearShopDecals();
         }
-        if ((Visual || Engine || Race || bf || Tuning))
+        else if ((Visual || Engine || Race || bf || Tuning))
         {
             // Tuning previews parts on the live car, so the car is respawned to drop any variant
             // that was not installed.
@@ -917,9 +918,9 @@ public class Garage : MonoBehaviour
             if (tune == "FrontBumper")
             {
                 Price = 400;
-                // The bumper, skirt, wing and exhaust indices can reach the array length, because
-                // 0 is the stock part. Rims stop at length − 1, so the rims array itself includes
-                // the stock entry.
+                // The bumper, skirt and wing indices can reach the array length, because 0 is the
+                // stock part. Exhaust and rims stop at length − 1, as their arrays hold the stock
+                // entry at 0.
                 if (i < Car.GetComponent<Car>().FB.Length)
                 {
                     i++;
@@ -960,7 +961,7 @@ public class Garage : MonoBehaviour
             if (tune == "Exhaust")
             {
                 Price = 200;
-                if (i < Car.GetComponent<Car>().Exh.Length)
+                if (i < Car.GetComponent<Car>().Exh.Length - 1)
                 {
                     i++;
                     Car.SendMessage("SetPartName", tune);
@@ -1002,10 +1003,9 @@ public class Garage : MonoBehaviour
     /// </summary>
     public virtual void BuyNow()
     {
-        // This checks ownership of the currently installed variant, not the previewed one i. An
-        // owned install therefore lets i be set with no charge.
+        // An owned previewed variant i installs with no charge.
         if (Tuning)
-            if (PlayerPrefs.GetInt(PlayerPrefs.GetInt("Car").ToString() + PlayerPrefs.GetInt("SubCar").ToString() + tune + PlayerPrefs.GetInt(PlayerPrefs.GetInt("Car").ToString() + PlayerPrefs.GetInt("SubCar").ToString() + tune).ToString()) == 1)
+            if (PlayerPrefs.GetInt(PlayerPrefs.GetInt("Car").ToString() + PlayerPrefs.GetInt("SubCar").ToString() + tune + i.ToString()) == 1)
             {
                 PlayerPrefs.SetInt(PlayerPrefs.GetInt("Car").ToString() + PlayerPrefs.GetInt("SubCar").ToString() + tune, i);
                 Back();
