@@ -13,7 +13,7 @@ namespace UnityEngine
     {
         public const float FixedStep = 0.02f;
         /// <summary>The wheel radius the physics rolls the wheels with.</summary>
-        public const float WheelRadius = 0.5f;
+        const float WheelRadius = 0.5f;
         const BindingFlags Members = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
 
         internal static readonly List<KeyValuePair<string, Action>> scenes = new List<KeyValuePair<string, Action>>();
@@ -22,7 +22,7 @@ namespace UnityEngine
         static readonly List<Routine> routines = new List<Routine>();
 
         /// <summary>Game time in seconds since the game started.</summary>
-        public static double time { get; private set; }
+        internal static double time { get; private set; }
 
         /// <summary>Where script output and script exceptions are printed.</summary>
         public static TextWriter Log = Console.Out;

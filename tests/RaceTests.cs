@@ -118,8 +118,15 @@ public class RaceTests
         Assert.True(Pitch(bot) * 9000 > bot.MaxRpm - 200);
         Assert.Equal(0, bot.transform.position.x);
         Play.Do("wait 8");
-        Assert.True(bot.g > 1);
+        int gear = bot.g;
+        Assert.True(gear > 1);
         Assert.True(bot.transform.position.x > 20);
+        for (int frame = 0; frame < 30; frame++)
+        {
+            bot.GetComponent<Rigidbody2D>().velocity = new Vector2(0, 0);
+            Play.Do("wait 0.02");
+        }
+        Assert.True(bot.g < gear, gear + " -> " + bot.g + " clutch " + bot.Clutch + " pitch " + Pitch(bot));
     }
 
     [Fact]
