@@ -116,11 +116,12 @@ namespace UnityEngine
             }
             catch (Exception e)
             {
-                Exception cause = e is TargetInvocationException && e.InnerException != null ? e.InnerException : e;
-                Log.WriteLine(cause.GetType().Name + ": " + cause.Message + " (" + method.DeclaringType?.Name + "." + method.Name + ")");
+                Report(e is TargetInvocationException && e.InnerException != null ? e.InnerException : e, method.DeclaringType?.Name + "." + method.Name);
                 return null;
             }
         }
+
+        static void Report(Exception e, string where) => Log.WriteLine(e.GetType().Name + ": " + e.Message + " (" + where + ")");
 
         internal static void StartRoutine(MonoBehaviour owner, IEnumerator steps)
         {
@@ -138,7 +139,7 @@ namespace UnityEngine
             }
             catch (Exception e)
             {
-                Log.WriteLine(e.GetType().Name + ": " + e.Message + " (" + routine.owner.GetType().Name + " coroutine)");
+                Report(e, routine.owner.GetType().Name + " coroutine");
                 more = false;
             }
             if (!more)
