@@ -115,7 +115,7 @@ public static class Scenes
         car.RB = Parts("RearBumper", 3, t, typeof(SpriteRenderer));
         car.SS = Parts("SideSkirt", 2, t, typeof(SpriteRenderer));
         car.RW = Parts("RearWing", 3, t, typeof(SpriteRenderer));
-        car.Exh = Parts("Exhaust", 3, t, typeof(SpriteRenderer));
+        car.Exh = Parts("Exhaust", 7, t, typeof(SpriteRenderer));
         car.GearSound = Make("GearSound", t, typeof(AudioSource));
         car.BOV = Make("BOV", t, typeof(AudioSource));
         car.Turbo = Make("Turbo", t, typeof(AudioSource));

@@ -142,10 +142,10 @@ public class GarageTests
     {
         Play.NewGame();
         Play.Do("send Garage TuningName Exhaust", "send Garage SetShop Tuning");
-        for (int step = 0; step < 5; step++)
+        for (int step = 0; step < 8; step++)
             Play.Do("send Garage Next");
-        Assert.Equal(2, Play.Garage.i);
-        Assert.NotNull(GameObject.Find("Exhaust2"));
+        Assert.Equal(6, Play.Garage.i);
+        Assert.NotNull(GameObject.Find("Exhaust6"));
         Play.Do("send Garage Back", "send Garage TuningName Rims", "send Garage SetShop Tuning");
         for (int step = 0; step < 5; step++)
             Play.Do("send Garage Next");
@@ -186,6 +186,20 @@ public class GarageTests
         Play.Do("send Garage Back");
         Assert.True(Play.Garage.Engine);
         Assert.False(Play.Garage.Menu);
+    }
+
+    [Fact]
+    public void EveryEngineExhaustStageHasAnExhaustTheCarFits()
+    {
+        Play.NewGame(cash: 5000);
+        Play.Do("send Garage SetShop Engine", "send Garage SetEnginePart Exhaust");
+        for (int stage = 0; stage < 6; stage++)
+            Play.Do("send Garage UpGrade", "wait 0.02");
+        Assert.Equal(6, PlayerPrefs.GetInt("01Exhaust"));
+        Play.Do("send Garage Back", "send Garage GoRace 0", "wait 0.2");
+        Assert.NotNull(GameObject.Find("Exhaust6"));
+        Assert.Equal(0.05f - 0.004f, Play.Car().GetComponent<Rigidbody2D>().drag, 4);
+        Assert.Empty(Play.Log.ToString());
     }
 
     [Fact]
