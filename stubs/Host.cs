@@ -92,7 +92,7 @@ namespace UnityEngine
             PlayerPrefs.Save();
         }
 
-        static IEnumerable<MonoBehaviour> Scripts() => objects.ToArray().SelectMany(o => o.components.OfType<MonoBehaviour>()).ToList();
+        static IEnumerable<MonoBehaviour> Scripts() => objects.SelectMany(o => o.components.OfType<MonoBehaviour>()).ToList();
 
         static bool Runs(MonoBehaviour script, bool enabledToo) =>
             !script.Dead && script.gameObject.activeInHierarchy && (!enabledToo || script.enabled);
