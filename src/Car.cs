@@ -572,8 +572,8 @@ public class Car : UnityEngine.MonoBehaviour
 		if (!(Bot))
 		{
 			// Time100 keeps counting while Speed is 100 or less, so it measures the time to pass
-			// 100.
-			if (StartTime100 && Speed <= 100)
+			// 100; braking after the finish does not restart it.
+			if (StartTime100 && Speed <= 100 && !(Finish))
 			{
 				Time100 += UnityEngine.Time.deltaTime;
 			}

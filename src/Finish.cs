@@ -59,8 +59,8 @@ public class Finish : MonoBehaviour
 					Bonus = Car.GetComponent<Car>().RaceRating * 10;
 				}
 				// GotMoney stops the prize being credited again on later steps while the panel
-				// stays shown.
-				if (!GotMoney && Car.GetComponent<Car>().Win)
+				// stays shown. A loss is credited its bonus.
+				if (!GotMoney)
 				{
 					Prize();
 				}
@@ -94,7 +94,7 @@ public class Finish : MonoBehaviour
 	public virtual void Prize()
 	{
 		GotMoney = true;
-		PlayerPrefs.SetInt("Cash", PlayerPrefs.GetInt("Cash") + (1 + PlayerPrefs.GetInt("Difficult")) * 100 + Bonus);
+		PlayerPrefs.SetInt("Cash", PlayerPrefs.GetInt("Cash") + (Car.GetComponent<Car>().Win ? (1 + PlayerPrefs.GetInt("Difficult")) * 100 : 0) + Bonus);
 	}
 
 	public virtual void Back()

@@ -25,6 +25,11 @@ public class Garage : MonoBehaviour
     /// which is why the garage shows "BUY!" when it is 0.
     /// </summary>
     public int NowSubCar;
+    /// <summary>
+    /// The active car's copy number. Browsing overwrites "SubCar" for its previews, so Back puts
+    /// this one back unless Drive picked another.
+    /// </summary>
+    public int ActiveSubCar;
     public GameObject Cam;
     public GameObject Arrows;
     public bool Menu;
@@ -92,9 +97,8 @@ public class Garage : MonoBehaviour
     public virtual void Start()
     {
         Application.targetFrameRate = 60;
-        // The divisor 500 applies to the int width, so the scale steps in whole numbers. For
-        // example, 1280 px gives a scale of 2, and any width under 500 gives 0.
-        EngineDialog.GetComponent<RectTransform>().localScale = new Vector3(Screen.width / 500, Screen.width / 500, 1);
+        // Scales the dialog with screen width against a 500 pixel base, so 1280 px gives 2.56.
+        EngineDialog.GetComponent<RectTransform>().localScale = new Vector3(Screen.width / 500f, Screen.width / 500f, 1);
         // Runs once per install. It gives the player car 0, copy 1, with white body and rims, and
         // sets white defaults for the for-sale slot of every car. Those defaults are what a
         // preview shows before the car is bought.
@@ -125,6 +129,7 @@ public class Garage : MonoBehaviour
             PlayerPrefs.SetInt("SubCar", 1);
         NowCar = PlayerPrefs.GetInt("Car");
         NowSubCar = PlayerPrefs.GetInt("SubCar");
+        ActiveSubCar = NowSubCar;
         // Used as the upper bound of the ownership scan in Prev. Drive changes it to 1000 before
         // its own scan.
         MaxMyCars = int.MaxValue;
@@ -536,10 +541,18 @@ public class Garage : MonoBehaviour
             Blur = false;
             Arrows.SetActive(true);
             // The garage button label follows whether the shown slot is the unowned one.
+            // On the unowned slot the car's price is set again, as tuning may have changed Price.
             if (NowSubCar == 0)
+            {
+                Price = (1 + NowCar) * 1500;
                 GarageTab.transform.GetChild(0).transform.GetChild(0).GetComponent<Text>().text = "BUY!";
+                GarageTab.transform.GetChild(0).transform.GetChild(1).GetComponent<Text>().text = Price + "$";
+            }
             else
+            {
                 GarageTab.transform.GetChild(0).transform.GetChild(0).GetComponent<Text>().text = "DRIVE!";
+                GarageTab.transform.GetChild(0).transform.GetChild(1).GetComponent<Text>().text = string.Empty;
+            }
         }
         if (shopname == "Tuning")
         {
@@ -595,9 +608,16 @@ public class Garage : MonoBehaviour
         }
         else if ((Visual || Engine || Race || bf || Tuning))
         {
-            // Tuning previews parts on the live car, so the car is respawned to drop any variant
-            // that was not installed.
-            if (Tuning)
+            // Leaving the car browser goes back to the active car, the one Drive last saved.
+            if (bf)
+            {
+                NowCar = PlayerPrefs.GetInt("Car");
+                NowSubCar = ActiveSubCar;
+                PlayerPrefs.SetInt("SubCar", NowSubCar);
+            }
+            // Tuning previews parts on the live car, and the browser other cars, so the car is
+            // respawned to drop any variant or car that was not installed or driven.
+            if (Tuning || bf)
             {
                 Destroy(Car);
                 Destroy(GameObject.Find("Shadow"));
@@ -682,12 +702,9 @@ public class Garage : MonoBehaviour
             if (PlayerPrefs.GetInt("Cash") >= Price)
             {
                 PlayerPrefs.SetInt("Car", NowCar);
-                // "SubCar" is saved as 0 here, so the bought copy is not the active one until it
-                // is selected. Start also maps a saved 0 to copy 1.
-                PlayerPrefs.SetInt("SubCar", NowSubCar);
-                // The loop claims the first unused copy number j and sets its colours to white. It
-                // then shrinks MaxMyCars to j, which ends the loop. For example, if copies 1 and 2
-                // are owned, copy 3 is created.
+                // The loop claims the first unused copy number j, makes it the shown copy and sets
+                // its colours to white. It then shrinks MaxMyCars to j, which ends the loop. For
+                // example, if copies 1 and 2 are owned, copy 3 is created.
                 for (int j = 1; j < MaxMyCars; j++)
                 {
                     if (PlayerPrefs.GetInt(NowCar.ToString() + j.ToString()) != 1)
@@ -695,6 +712,7 @@ public class Garage : MonoBehaviour
                         PlayerPrefs.SetInt(NowCar.ToString() + j.ToString(), 1);
                         print("Purcahsed" + j);
                         MaxMyCars = j;
+                        NowSubCar = j;
                         PlayerPrefs.SetFloat(NowCar.ToString() + j.ToString() + "ColorR", 1f);
                         PlayerPrefs.SetFloat(NowCar.ToString() + j.ToString() + "ColorG", 1f);
                         PlayerPrefs.SetFloat(NowCar.ToString() + j.ToString() + "ColorB", 1f);
@@ -703,6 +721,10 @@ public class Garage : MonoBehaviour
                         PlayerPrefs.SetFloat(NowCar.ToString() + j.ToString() + "RimsB", 1f);
                     }
                 }
+                // The bought copy becomes the active car, and Prev's scan bound is restored.
+                PlayerPrefs.SetInt("SubCar", NowSubCar);
+                ActiveSubCar = NowSubCar;
+                MaxMyCars = int.MaxValue;
                 PlayerPrefs.SetInt("Cash", PlayerPrefs.GetInt("Cash") - Price);
                 Back();
             }
@@ -711,6 +733,7 @@ public class Garage : MonoBehaviour
         {
             PlayerPrefs.SetInt("Car", NowCar);
             PlayerPrefs.SetInt("SubCar", NowSubCar);
+            ActiveSubCar = NowSubCar;
             Back();
         }
     }

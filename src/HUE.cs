@@ -134,11 +134,11 @@ public class HUE : MonoBehaviour
                                         HueChange = true;
                                         ValueChange = false;
                                         Slider.transform.rotation = Quaternion.Euler(0, 0, Angle - 90);
-                                        SetSaturColor();
                                         // The ring was rotated by Angle - 90, so pointing straight
                                         // up gives z = 0 and H = 360 (red). Pointing right gives
                                         // Angle 0 and z = 270, so H = 90.
                                         H = 360 - Slider.transform.localEulerAngles.z;
+                                        SetSaturColor();
                                         if (OutputMaterial != null)
                                             SetMaterialColor();
                                         if (OutputSpriteRender != null)

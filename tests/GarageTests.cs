@@ -60,11 +60,15 @@ public class GarageTests
             Assert.True(Play.Garage.Menu);
         }
 
-        Play.Do("send Garage SetShop Garage", "key Escape");
+        Play.Do("send Garage SetShop Garage", "send Garage Next", "key Escape");
         Assert.True(Play.Garage.bf);
         Assert.False(GameObject.Find("Camera").GetComponent<Blur>().enabled);
+        // Leaving the browser without Drive keeps the active car, in the garage and in the save.
         Play.Do("send Garage Back");
         Assert.False(Play.Garage.bf);
+        Assert.Equal("CAR: Hatch", Play.Show()["CarText"]);
+        Assert.Equal((0, 1), (PlayerPrefs.GetInt("Car"), PlayerPrefs.GetInt("SubCar")));
+        Assert.Equal((0, 1), (Play.Garage.NowCar, Play.Garage.NowSubCar));
         Assert.Empty(Play.Log.ToString());
     }
 
@@ -79,11 +83,20 @@ public class GarageTests
         Play.Do("send Garage Drive");
         Assert.Equal(0, PlayerPrefs.GetInt("11"));
         Assert.Equal(2999, PlayerPrefs.GetInt("Cash"));
+        // Tuning's free stock part does not leave its price behind for the car.
+        Play.Do("send Garage TuningName FrontBumper", "send Garage SetShop Tuning", "send Garage Back", "send Garage SetShop Garage", "send Garage Drive");
+        Assert.Equal("3000$", Play.Show()["GarageTabPrice"]);
+        Assert.Equal(0, PlayerPrefs.GetInt("11"));
 
         PlayerPrefs.SetInt("Cash", 3000);
         Play.Do("send Garage Drive");
         Assert.Equal(1, PlayerPrefs.GetInt("11"));
         Assert.Equal(0, PlayerPrefs.GetInt("Cash"));
+        // The bought copy is the active car, and Prev then steps from its sale slot to the model before.
+        Assert.Equal((1, 1), (PlayerPrefs.GetInt("Car"), PlayerPrefs.GetInt("SubCar")));
+        Play.Do("send Garage SetShop Garage", "send Garage Prev", "send Garage Prev");
+        Assert.Equal("CAR: Hatch", Play.Show()["CarText"]);
+        Play.Do("send Garage Back");
 
         Play.Do("send Garage SetShop Garage", "send Garage Next");
         Assert.Equal("DRIVE!", Play.Show()["GarageTabLabel"]);
@@ -232,6 +245,7 @@ public class GarageTests
         Play.NewGame();
         Play.Do("send Garage SetShop Visual", "send Garage SetPaintPart Body", "wait 2");
         SpriteRenderer body = Play.Car().GetComponent<SpriteRenderer>();
+        var swatch = GameObject.Find("Params").GetComponent<UnityEngine.UI.Image>();
         // Ring: up is red, right H 90, down cyan, left H 270.
         (string point, Color colour)[] ring =
         {
@@ -242,6 +256,7 @@ public class GarageTests
         {
             Play.Do("mouse " + point, "release");
             Same(colour, body.color);
+            Same(colour, swatch.color);
         }
         // Square: half way up is half bright, half way across half saturated, toward grey V.
         Play.Do("mouse 200 225", "release");

@@ -165,14 +165,17 @@ public class RaceTests
     }
 
     [Fact]
-    public void AFullRaceFinishesWithinAMinuteAndPaysTheWinnerOnce()
+    public void AFullRaceFinishesWithinAMinuteAndPaysOnce()
     {
         Play.NewGame();
         float time = Play.Race(0);
         Car car = Play.Car();
         Assert.True(time < 60 - 3, "finished after " + time);
-        Assert.True(car.Time100 > 0);
+        float time100 = car.Time100;
+        Assert.True(time100 > 0);
         Play.Do("wait 15");
+        // Braking under 100 after the finish does not add to the 0-100 time.
+        Assert.Equal(time100, car.Time100);
         Assert.True(Play.Car("Bot").Finish);
         var shown = Play.Show();
         int stars = 0;
@@ -180,7 +183,7 @@ public class RaceTests
             stars += GameObject.Find("Star" + i) != null ? 1 : 0;
         Assert.Equal(Mathf.Clamp(car.RaceRating, 0, 3), stars);
         Assert.Equal(car.Win ? "You Win!" : "You Lose!", shown["WinText"]);
-        int prize = car.Win ? 100 + GameObject.Find("Finish").GetComponent<Finish>().Bonus : 0;
+        int prize = (car.Win ? 100 : 0) + GameObject.Find("Finish").GetComponent<Finish>().Bonus;
         Assert.Equal(prize, PlayerPrefs.GetInt("Cash"));
         Assert.InRange(GameObject.Find("Finish").GetComponent<RectTransform>().anchoredPosition.y, 49, 51);
         Play.Do("send Finish Back", "wait 0.02");
@@ -202,5 +205,15 @@ public class RaceTests
         Assert.Equal("Bonus: 30$", Play.Show()["BonusText"]);
         Play.Do("send Finish Back", "wait 0.02", "send Garage SetShop Engine", "send Garage SetEnginePart Turbo", "send Garage UpGrade");
         Assert.Equal(330 - 27, PlayerPrefs.GetInt("Cash"));
+
+        // The car behind at the line is paid the bonus its panel shows.
+        Play.NewGame();
+        Play.Do("send Garage GoRace 2", "wait 3.5");
+        Play.Car("Bot").transform.position = new Vector3(1001, 0, 5);
+        Play.Car().transform.position = new Vector3(1000, 0, -1);
+        Play.Do("wait 3");
+        Assert.Equal("You Lose!", Play.Show()["WinText"]);
+        Assert.Equal("+30$", Play.Show()["PrizeText"]);
+        Assert.Equal(30, PlayerPrefs.GetInt("Cash"));
     }
 }
