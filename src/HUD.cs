@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -23,18 +22,15 @@ public class HUD : MonoBehaviour
 	{
 		// Sizes scale with screen height, so a 1080 pixel screen gives a dial height of about 470
 		// and a hidden panel offset of about 174.
-		float num = Screen.height / 2.3f;
 		Vector2 sizeDelta = GetComponent<RectTransform>().sizeDelta;
-		float y = sizeDelta.y = num;
-		Vector2 sizeDelta2 = GetComponent<RectTransform>().sizeDelta = sizeDelta;
-		float height = Screen.height / 5f;
-		Vector2 sizeDelta3 = Time100.GetComponent<RectTransform>().sizeDelta;
-		float y2 = sizeDelta3.y = height;
-		Vector2 sizeDelta4 = Time100.GetComponent<RectTransform>().sizeDelta = sizeDelta3;
-		float height2 = Screen.height / 6.2f;
+		sizeDelta.y = Screen.height / 2.3f;
+		GetComponent<RectTransform>().sizeDelta = sizeDelta;
+		Vector2 timeSize = Time100.GetComponent<RectTransform>().sizeDelta;
+		timeSize.y = Screen.height / 5f;
+		Time100.GetComponent<RectTransform>().sizeDelta = timeSize;
 		Vector2 anchoredPosition = Time100.GetComponent<RectTransform>().anchoredPosition;
-		float x = anchoredPosition.x = height2;
-		Vector2 anchoredPosition2 = Time100.GetComponent<RectTransform>().anchoredPosition = anchoredPosition;
+		anchoredPosition.x = Screen.height / 6.2f;
+		Time100.GetComponent<RectTransform>().anchoredPosition = anchoredPosition;
 		Time100.transform.GetChild(0).GetComponent<Text>().fontSize = (int)(Screen.height / 11f);
 	}
 
@@ -55,13 +51,12 @@ public class HUD : MonoBehaviour
 		{
 			// Engine pitch drives the needle: pitch 0 points at 180 degrees, and each pitch unit
 			// turns it 220 degrees clockwise, so pitch 1 sits at -40.
-			float num = 180f - Car.audio.pitch * 220f;
 			Vector3 localEulerAngles = GetComponent<RectTransform>().localEulerAngles;
-			float z = localEulerAngles.z = num;
-			Vector3 localEulerAngles2 = GetComponent<RectTransform>().localEulerAngles = localEulerAngles;
+			localEulerAngles.z = 180f - Car.audio.pitch * 220f;
+			GetComponent<RectTransform>().localEulerAngles = localEulerAngles;
 			// Pitch times 9000 stands in for RPM; the light is lit only inside a 300 RPM window,
 			// e.g. MaxRpm 7000 lights between 6500 and 6800 and goes dark above that.
-			if (Car.audio.pitch * 9000f > (float)Car.GetComponent<Car>().MaxRpm - 500f && Car.audio.pitch * 9000f < (float)Car.GetComponent<Car>().MaxRpm - 200f)
+			if (Car.audio.pitch * 9000f > Car.GetComponent<Car>().MaxRpm - 500f && Car.audio.pitch * 9000f < Car.GetComponent<Car>().MaxRpm - 200f)
 			{
 				ShiftLED.SetActive(true);
 			}
@@ -89,20 +84,18 @@ public class HUD : MonoBehaviour
 		{
 			// While shown, the panel eases 10% per physics step toward minus one sixth of screen
 			// height, mirroring its hidden start position.
-			float x = Mathf.Lerp(Time100.GetComponent<RectTransform>().anchoredPosition.x, (0f - (float)Screen.height) / 6.2f, 0.1f);
 			Vector2 anchoredPosition = Time100.GetComponent<RectTransform>().anchoredPosition;
-			float x2 = anchoredPosition.x = x;
-			Vector2 anchoredPosition2 = Time100.GetComponent<RectTransform>().anchoredPosition = anchoredPosition;
+			anchoredPosition.x = Mathf.Lerp(anchoredPosition.x, -Screen.height / 6.2f, 0.1f);
+			Time100.GetComponent<RectTransform>().anchoredPosition = anchoredPosition;
 			// Car is dereferenced here without a null check, so a timer started earlier needs the
 			// car to still exist.
 			Time100.transform.GetChild(0).GetComponent<Text>().text = Car.GetComponent<Car>().Time100.ToString("F2");
 		}
 		else
 		{
-			float x3 = Mathf.Lerp(Time100.GetComponent<RectTransform>().anchoredPosition.x, (float)Screen.height / 6.2f, 0.1f);
-			Vector2 anchoredPosition3 = Time100.GetComponent<RectTransform>().anchoredPosition;
-			float x4 = anchoredPosition3.x = x3;
-			Vector2 anchoredPosition4 = Time100.GetComponent<RectTransform>().anchoredPosition = anchoredPosition3;
+			Vector2 anchoredPosition = Time100.GetComponent<RectTransform>().anchoredPosition;
+			anchoredPosition.x = Mathf.Lerp(anchoredPosition.x, Screen.height / 6.2f, 0.1f);
+			Time100.GetComponent<RectTransform>().anchoredPosition = anchoredPosition;
 		}
 	}
 
