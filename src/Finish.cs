@@ -38,9 +38,8 @@ public class Finish : MonoBehaviour
 			{
 				// Moves a tenth of the remaining distance each step, easing toward y 50 rather
 				// than jumping.
-				float y = Mathf.Lerp(GetComponent<RectTransform>().anchoredPosition.y, 50, 0.1f);
 				Vector2 position = GetComponent<RectTransform>().anchoredPosition;
-				position.y = y;
+				position.y = Mathf.Lerp(position.y, 50, 0.1f);
 				GetComponent<RectTransform>().anchoredPosition = position;
 				for (int i = 0; i < Stars.Length; i++)
 				{
@@ -83,10 +82,9 @@ public class Finish : MonoBehaviour
 			{
 				// Easing toward 1.2 screen heights keeps the panel parked above view until the
 				// race finishes.
-				float y2 = Mathf.Lerp(GetComponent<RectTransform>().anchoredPosition.y, Screen.height * 1.2f, 0.1f);
-				Vector2 position2 = GetComponent<RectTransform>().anchoredPosition;
-				position2.y = y2;
-				GetComponent<RectTransform>().anchoredPosition = position2;
+				Vector2 position = GetComponent<RectTransform>().anchoredPosition;
+				position.y = Mathf.Lerp(position.y, Screen.height * 1.2f, 0.1f);
+				GetComponent<RectTransform>().anchoredPosition = position;
 			}
 		}
 	}
