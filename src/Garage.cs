@@ -169,73 +169,63 @@ public class Garage : MonoBehaviour
         // off-screen (±1.2 × screen height) when closed. It never lands exactly on the target.
         if (Visual)
         {
-            float y = Mathf.Lerp(VisualTab.GetComponent<RectTransform>().anchoredPosition.y, 0f, 0.1f);
-            Vector2 _v2 = VisualTab.GetComponent<RectTransform>().anchoredPosition;
-            _v2.y = y;
-            VisualTab.GetComponent<RectTransform>().anchoredPosition = _v2;
+            Vector2 position = VisualTab.GetComponent<RectTransform>().anchoredPosition;
+            position.y = Mathf.Lerp(position.y, 0f, 0.1f);
+            VisualTab.GetComponent<RectTransform>().anchoredPosition = position;
         }
         else
         {
-            float y = Mathf.Lerp(VisualTab.GetComponent<RectTransform>().anchoredPosition.y, Screen.height * 1.2f, 0.1f);
-            Vector2 _v2 = VisualTab.GetComponent<RectTransform>().anchoredPosition;
-            _v2.y = y;
-            VisualTab.GetComponent<RectTransform>().anchoredPosition = _v2;
+            Vector2 position = VisualTab.GetComponent<RectTransform>().anchoredPosition;
+            position.y = Mathf.Lerp(position.y, Screen.height * 1.2f, 0.1f);
+            VisualTab.GetComponent<RectTransform>().anchoredPosition = position;
         }
         if (Engine)
         {
-            float y = Mathf.Lerp(EngineTab.GetComponent<RectTransform>().anchoredPosition.y, 0f, 0.1f);
-            Vector2 _v2 = EngineTab.GetComponent<RectTransform>().anchoredPosition;
-            _v2.y = y;
-            EngineTab.GetComponent<RectTransform>().anchoredPosition = _v2;
+            Vector2 position = EngineTab.GetComponent<RectTransform>().anchoredPosition;
+            position.y = Mathf.Lerp(position.y, 0f, 0.1f);
+            EngineTab.GetComponent<RectTransform>().anchoredPosition = position;
         }
         else
         {
-            float y = Mathf.Lerp(EngineTab.GetComponent<RectTransform>().anchoredPosition.y, -Screen.height * 1.2f, 0.1f);
-            Vector2 _v2 = EngineTab.GetComponent<RectTransform>().anchoredPosition;
-            _v2.y = y;
-            EngineTab.GetComponent<RectTransform>().anchoredPosition = _v2;
+            Vector2 position = EngineTab.GetComponent<RectTransform>().anchoredPosition;
+            position.y = Mathf.Lerp(position.y, -Screen.height * 1.2f, 0.1f);
+            EngineTab.GetComponent<RectTransform>().anchoredPosition = position;
         }
         if (Race)
         {
-            float y = Mathf.Lerp(RaceTab.GetComponent<RectTransform>().anchoredPosition.y, 0f, 0.1f);
-            Vector2 _v2 = RaceTab.GetComponent<RectTransform>().anchoredPosition;
-            _v2.y = y;
-            RaceTab.GetComponent<RectTransform>().anchoredPosition = _v2;
+            Vector2 position = RaceTab.GetComponent<RectTransform>().anchoredPosition;
+            position.y = Mathf.Lerp(position.y, 0f, 0.1f);
+            RaceTab.GetComponent<RectTransform>().anchoredPosition = position;
         }
         else
         {
-            float y = Mathf.Lerp(RaceTab.GetComponent<RectTransform>().anchoredPosition.y, Screen.height * 1.2f, 0.1f);
-            Vector2 _v2 = RaceTab.GetComponent<RectTransform>().anchoredPosition;
-            _v2.y = y;
-            RaceTab.GetComponent<RectTransform>().anchoredPosition = _v2;
+            Vector2 position = RaceTab.GetComponent<RectTransform>().anchoredPosition;
+            position.y = Mathf.Lerp(position.y, Screen.height * 1.2f, 0.1f);
+            RaceTab.GetComponent<RectTransform>().anchoredPosition = position;
         }
         if (bf)
         {
-            float y = Mathf.Lerp(GarageTab.GetComponent<RectTransform>().anchoredPosition.y, 0f, 0.1f);
-            Vector2 _v2 = GarageTab.GetComponent<RectTransform>().anchoredPosition;
-            _v2.y = y;
-            GarageTab.GetComponent<RectTransform>().anchoredPosition = _v2;
+            Vector2 position = GarageTab.GetComponent<RectTransform>().anchoredPosition;
+            position.y = Mathf.Lerp(position.y, 0f, 0.1f);
+            GarageTab.GetComponent<RectTransform>().anchoredPosition = position;
         }
         else
         {
-            float y = Mathf.Lerp(GarageTab.GetComponent<RectTransform>().anchoredPosition.y, -Screen.height * 1.2f, 0.1f);
-            Vector2 _v2 = GarageTab.GetComponent<RectTransform>().anchoredPosition;
-            _v2.y = y;
-            GarageTab.GetComponent<RectTransform>().anchoredPosition = _v2;
+            Vector2 position = GarageTab.GetComponent<RectTransform>().anchoredPosition;
+            position.y = Mathf.Lerp(position.y, -Screen.height * 1.2f, 0.1f);
+            GarageTab.GetComponent<RectTransform>().anchoredPosition = position;
         }
         if (Tuning)
         {
-            float y = Mathf.Lerp(TuningTab.GetComponent<RectTransform>().anchoredPosition.y, 0f, 0.1f);
-            Vector2 _v2 = TuningTab.GetComponent<RectTransform>().anchoredPosition;
-            _v2.y = y;
-            TuningTab.GetComponent<RectTransform>().anchoredPosition = _v2;
+            Vector2 position = TuningTab.GetComponent<RectTransform>().anchoredPosition;
+            position.y = Mathf.Lerp(position.y, 0f, 0.1f);
+            TuningTab.GetComponent<RectTransform>().anchoredPosition = position;
         }
         else
         {
-            float y = Mathf.Lerp(TuningTab.GetComponent<RectTransform>().anchoredPosition.y, -Screen.height * 1.2f, 0.1f);
-            Vector2 _v2 = TuningTab.GetComponent<RectTransform>().anchoredPosition;
-            _v2.y = y;
-            TuningTab.GetComponent<RectTransform>().anchoredPosition = _v2;
+            Vector2 position = TuningTab.GetComponent<RectTransform>().anchoredPosition;
+            position.y = Mathf.Lerp(position.y, -Screen.height * 1.2f, 0.1f);
+            TuningTab.GetComponent<RectTransform>().anchoredPosition = position;
         }
         // The colour picker is shared by paint and the decal shop. It sits low for paint and near
         // the top for decals, so it does not cover the decal preview.
@@ -244,33 +234,28 @@ public class Garage : MonoBehaviour
             HUE.SetActive(true);
             if (Paint)
             {
-                float x = Mathf.Lerp(HUE.GetComponent<RectTransform>().anchoredPosition.x, 0f, 0.1f);
-                Vector2 _v3 = HUE.GetComponent<RectTransform>().anchoredPosition;
-                _v3.x = x;
-                HUE.GetComponent<RectTransform>().anchoredPosition = _v3;
-                float y = Mathf.Lerp(HUE.GetComponent<RectTransform>().anchoredPosition.y, 125f, 0.1f);
-                Vector2 _v4 = HUE.GetComponent<RectTransform>().anchoredPosition;
-                _v4.y = y;
-                HUE.GetComponent<RectTransform>().anchoredPosition = _v4;
+                Vector2 position = HUE.GetComponent<RectTransform>().anchoredPosition;
+                position.x = Mathf.Lerp(position.x, 0f, 0.1f);
+                HUE.GetComponent<RectTransform>().anchoredPosition = position;
+                position = HUE.GetComponent<RectTransform>().anchoredPosition;
+                position.y = Mathf.Lerp(position.y, 125f, 0.1f);
+                HUE.GetComponent<RectTransform>().anchoredPosition = position;
             }
             else
             {
-                float x = Mathf.Lerp(HUE.GetComponent<RectTransform>().anchoredPosition.x, 0f, 0.1f);
-                Vector2 _v5 = HUE.GetComponent<RectTransform>().anchoredPosition;
-                _v5.x = x;
-                HUE.GetComponent<RectTransform>().anchoredPosition = _v5;
-                float y = Mathf.Lerp(HUE.GetComponent<RectTransform>().anchoredPosition.y, Screen.height - 210, 0.1f);
-                Vector2 _v6 = HUE.GetComponent<RectTransform>().anchoredPosition;
-                _v6.y = y;
-                HUE.GetComponent<RectTransform>().anchoredPosition = _v6;
+                Vector2 position = HUE.GetComponent<RectTransform>().anchoredPosition;
+                position.x = Mathf.Lerp(position.x, 0f, 0.1f);
+                HUE.GetComponent<RectTransform>().anchoredPosition = position;
+                position = HUE.GetComponent<RectTransform>().anchoredPosition;
+                position.y = Mathf.Lerp(position.y, Screen.height - 210, 0.1f);
+                HUE.GetComponent<RectTransform>().anchoredPosition = position;
             }
         }
         else
         {
-            float x = Mathf.Lerp(HUE.GetComponent<RectTransform>().anchoredPosition.x, -Screen.height * 1.2f, 0.1f);
-            Vector2 _v7 = HUE.GetComponent<RectTransform>().anchoredPosition;
-            _v7.x = x;
-            HUE.GetComponent<RectTransform>().anchoredPosition = _v7;
+            Vector2 position = HUE.GetComponent<RectTransform>().anchoredPosition;
+            position.x = Mathf.Lerp(position.x, -Screen.height * 1.2f, 0.1f);
+            HUE.GetComponent<RectTransform>().anchoredPosition = position;
             // The picker is deactivated only after it has slid to within 100 px of its hidden x.
             // That way it does not vanish while still visible.
             if (!(HUE.GetComponent<RectTransform>().anchoredPosition.x >= -Screen.height * 1.2f + 100f))
@@ -278,26 +263,23 @@ public class Garage : MonoBehaviour
         }
         if (EnginePart)
         {
-            float y = Mathf.Lerp(EngineDialog.GetComponent<RectTransform>().anchoredPosition.y, 0f, 0.1f);
-            Vector2 _v8 = EngineDialog.GetComponent<RectTransform>().anchoredPosition;
-            _v8.y = y;
-            EngineDialog.GetComponent<RectTransform>().anchoredPosition = _v8;
+            Vector2 position = EngineDialog.GetComponent<RectTransform>().anchoredPosition;
+            position.y = Mathf.Lerp(position.y, 0f, 0.1f);
+            EngineDialog.GetComponent<RectTransform>().anchoredPosition = position;
         }
         else
         {
             // The engine dialog hides along y by a multiple of screen width, not height, unlike
             // the other tabs.
-            float y = Mathf.Lerp(EngineDialog.GetComponent<RectTransform>().anchoredPosition.y, Screen.width * 1.5f, 0.1f);
-            Vector2 _v9 = EngineDialog.GetComponent<RectTransform>().anchoredPosition;
-            _v9.y = y;
-            EngineDialog.GetComponent<RectTransform>().anchoredPosition = _v9;
+            Vector2 position = EngineDialog.GetComponent<RectTransform>().anchoredPosition;
+            position.y = Mathf.Lerp(position.y, Screen.width * 1.5f, 0.1f);
+            EngineDialog.GetComponent<RectTransform>().anchoredPosition = position;
         }
         if (DecalShop)
         {
-            float y = Mathf.Lerp(DecalsTab.GetComponent<RectTransform>().anchoredPosition.y, 0f, 0.1f);
-            Vector2 _v10 = DecalsTab.GetComponent<RectTransform>().anchoredPosition;
-            _v10.y = y;
-            DecalsTab.GetComponent<RectTransform>().anchoredPosition = _v10;
+            Vector2 position = DecalsTab.GetComponent<RectTransform>().anchoredPosition;
+            position.y = Mathf.Lerp(position.y, 0f, 0.1f);
+            DecalsTab.GetComponent<RectTransform>().anchoredPosition = position;
             // The remove button is shown only when the previewed decal is already owned on this
             // copy.
             if (PlayerPrefs.GetInt(NowCar.ToString() + NowSubCar.ToString() + "Decal" + d.ToString()) == 1)
@@ -307,66 +289,53 @@ public class Garage : MonoBehaviour
         }
         else
         {
-            float y = Mathf.Lerp(DecalsTab.GetComponent<RectTransform>().anchoredPosition.y, -Screen.width * 1.5f, 0.1f);
-            Vector2 _v11 = DecalsTab.GetComponent<RectTransform>().anchoredPosition;
-            _v11.y = y;
-            DecalsTab.GetComponent<RectTransform>().anchoredPosition = _v11;
+            Vector2 position = DecalsTab.GetComponent<RectTransform>().anchoredPosition;
+            position.y = Mathf.Lerp(position.y, -Screen.width * 1.5f, 0.1f);
+            DecalsTab.GetComponent<RectTransform>().anchoredPosition = position;
         }
         // The menu buttons and bars slide in when Menu is set and out otherwise. The targets are
         // fixed pixel offsets.
         if (Menu)
         {
-            float x = Mathf.Lerp(VisualButton.GetComponent<RectTransform>().anchoredPosition.x, 120f, 0.1f);
-            Vector2 _v12 = VisualButton.GetComponent<RectTransform>().anchoredPosition;
-            _v12.x = x;
-            VisualButton.GetComponent<RectTransform>().anchoredPosition = _v12;
-            float x0 = Mathf.Lerp(EngineButton.GetComponent<RectTransform>().anchoredPosition.x, -120f, 0.1f);
-            Vector2 _v13 = EngineButton.GetComponent<RectTransform>().anchoredPosition;
-            _v13.x = x0;
-            EngineButton.GetComponent<RectTransform>().anchoredPosition = _v13;
-            float y = Mathf.Lerp(RaceButton.GetComponent<RectTransform>().anchoredPosition.y, -50f, 0.1f);
-            Vector2 _v14 = RaceButton.GetComponent<RectTransform>().anchoredPosition;
-            _v14.y = y;
-            RaceButton.GetComponent<RectTransform>().anchoredPosition = _v14;
-            float y0 = Mathf.Lerp(BarUp.GetComponent<RectTransform>().anchoredPosition.y, 50f, 0.1f);
-            Vector2 _v15 = BarUp.GetComponent<RectTransform>().anchoredPosition;
-            _v15.y = y0;
-            BarUp.GetComponent<RectTransform>().anchoredPosition = _v15;
-            float y1 = Mathf.Lerp(BarDown.GetComponent<RectTransform>().anchoredPosition.y, -50f, 0.1f);
-            Vector2 _v16 = BarDown.GetComponent<RectTransform>().anchoredPosition;
-            _v16.y = y1;
-            BarDown.GetComponent<RectTransform>().anchoredPosition = _v16;
-            float y2 = Mathf.Lerp(GarageButton.GetComponent<RectTransform>().anchoredPosition.y, 65f, 0.1f);
-            Vector2 _v17 = GarageButton.GetComponent<RectTransform>().anchoredPosition;
-            _v17.y = y2;
-            GarageButton.GetComponent<RectTransform>().anchoredPosition = _v17;
+            Vector2 position = VisualButton.GetComponent<RectTransform>().anchoredPosition;
+            position.x = Mathf.Lerp(position.x, 120f, 0.1f);
+            VisualButton.GetComponent<RectTransform>().anchoredPosition = position;
+            position = EngineButton.GetComponent<RectTransform>().anchoredPosition;
+            position.x = Mathf.Lerp(position.x, -120f, 0.1f);
+            EngineButton.GetComponent<RectTransform>().anchoredPosition = position;
+            position = RaceButton.GetComponent<RectTransform>().anchoredPosition;
+            position.y = Mathf.Lerp(position.y, -50f, 0.1f);
+            RaceButton.GetComponent<RectTransform>().anchoredPosition = position;
+            position = BarUp.GetComponent<RectTransform>().anchoredPosition;
+            position.y = Mathf.Lerp(position.y, 50f, 0.1f);
+            BarUp.GetComponent<RectTransform>().anchoredPosition = position;
+            position = BarDown.GetComponent<RectTransform>().anchoredPosition;
+            position.y = Mathf.Lerp(position.y, -50f, 0.1f);
+            BarDown.GetComponent<RectTransform>().anchoredPosition = position;
+            position = GarageButton.GetComponent<RectTransform>().anchoredPosition;
+            position.y = Mathf.Lerp(position.y, 65f, 0.1f);
+            GarageButton.GetComponent<RectTransform>().anchoredPosition = position;
         }
         else
         {
-            float x = Mathf.Lerp(VisualButton.GetComponent<RectTransform>().anchoredPosition.x, -120f, 0.1f);
-            Vector2 _v18 = VisualButton.GetComponent<RectTransform>().anchoredPosition;
-            _v18.x = x;
-            VisualButton.GetComponent<RectTransform>().anchoredPosition = _v18;
-            float x0 = Mathf.Lerp(EngineButton.GetComponent<RectTransform>().anchoredPosition.x, 120f, 0.1f);
-            Vector2 _v19 = EngineButton.GetComponent<RectTransform>().anchoredPosition;
-            _v19.x = x0;
-            EngineButton.GetComponent<RectTransform>().anchoredPosition = _v19;
-            float y = Mathf.Lerp(RaceButton.GetComponent<RectTransform>().anchoredPosition.y, 100f, 0.1f);
-            Vector2 _v20 = RaceButton.GetComponent<RectTransform>().anchoredPosition;
-            _v20.y = y;
-            RaceButton.GetComponent<RectTransform>().anchoredPosition = _v20;
-            float y0 = Mathf.Lerp(BarUp.GetComponent<RectTransform>().anchoredPosition.y, -50f, 0.1f);
-            Vector2 _v21 = BarUp.GetComponent<RectTransform>().anchoredPosition;
-            _v21.y = y0;
-            BarUp.GetComponent<RectTransform>().anchoredPosition = _v21;
-            float y1 = Mathf.Lerp(BarDown.GetComponent<RectTransform>().anchoredPosition.y, 50f, 0.1f);
-            Vector2 _v22 = BarDown.GetComponent<RectTransform>().anchoredPosition;
-            _v22.y = y1;
-            BarDown.GetComponent<RectTransform>().anchoredPosition = _v22;
-            float y2 = Mathf.Lerp(GarageButton.GetComponent<RectTransform>().anchoredPosition.y, -100f, 0.1f);
-            Vector2 _v23 = GarageButton.GetComponent<RectTransform>().anchoredPosition;
-            _v23.y = y2;
-            GarageButton.GetComponent<RectTransform>().anchoredPosition = _v23;
+            Vector2 position = VisualButton.GetComponent<RectTransform>().anchoredPosition;
+            position.x = Mathf.Lerp(position.x, -120f, 0.1f);
+            VisualButton.GetComponent<RectTransform>().anchoredPosition = position;
+            position = EngineButton.GetComponent<RectTransform>().anchoredPosition;
+            position.x = Mathf.Lerp(position.x, 120f, 0.1f);
+            EngineButton.GetComponent<RectTransform>().anchoredPosition = position;
+            position = RaceButton.GetComponent<RectTransform>().anchoredPosition;
+            position.y = Mathf.Lerp(position.y, 100f, 0.1f);
+            RaceButton.GetComponent<RectTransform>().anchoredPosition = position;
+            position = BarUp.GetComponent<RectTransform>().anchoredPosition;
+            position.y = Mathf.Lerp(position.y, -50f, 0.1f);
+            BarUp.GetComponent<RectTransform>().anchoredPosition = position;
+            position = BarDown.GetComponent<RectTransform>().anchoredPosition;
+            position.y = Mathf.Lerp(position.y, 50f, 0.1f);
+            BarDown.GetComponent<RectTransform>().anchoredPosition = position;
+            position = GarageButton.GetComponent<RectTransform>().anchoredPosition;
+            position.y = Mathf.Lerp(position.y, -100f, 0.1f);
+            GarageButton.GetComponent<RectTransform>().anchoredPosition = position;
         }
     }
 
