@@ -177,7 +177,7 @@ public class Car : UnityEngine.MonoBehaviour
 			// Exhaust is a direct index of 0..Length-1 with no "none" option, so one exhaust is
 			// always shown.
 			Exhaust = UnityEngine.Random.Range(0, Exh.Length);
-			System.Int32 decalIndex = 0;
+			int decalIndex = 0;
 			// Body, rim, window and part colours are re-rolled on every pass, so the last pass
 			// decides them. If Decals is empty the loop never runs: the bot keeps its prefab
 			// colours and shows no body parts or exhaust.
@@ -444,17 +444,14 @@ public class Car : UnityEngine.MonoBehaviour
 			{
 				Decals[i].SetActive(true);
 				// Colour keys that are missing read as 0, which would make the channel black.
-				System.Single red = UnityEngine.PlayerPrefs.GetFloat(((((((CarID).ToString() + (UnityEngine.PlayerPrefs.GetInt("SubCar")).ToString()) + "Decal") + (i).ToString()) + "ColorR")));
 				UnityEngine.Color decalColor = Decals[i].GetComponent<UnityEngine.SpriteRenderer>().color;
-				decalColor.r = red;
+				decalColor.r = UnityEngine.PlayerPrefs.GetFloat(((((((CarID).ToString() + (UnityEngine.PlayerPrefs.GetInt("SubCar")).ToString()) + "Decal") + (i).ToString()) + "ColorR")));
 				Decals[i].GetComponent<UnityEngine.SpriteRenderer>().color = decalColor;
-				System.Single green = UnityEngine.PlayerPrefs.GetFloat(((((((CarID).ToString() + (UnityEngine.PlayerPrefs.GetInt("SubCar")).ToString()) + "Decal") + (i).ToString()) + "ColorG")));
 				decalColor = Decals[i].GetComponent<UnityEngine.SpriteRenderer>().color;
-				decalColor.g = green;
+				decalColor.g = UnityEngine.PlayerPrefs.GetFloat(((((((CarID).ToString() + (UnityEngine.PlayerPrefs.GetInt("SubCar")).ToString()) + "Decal") + (i).ToString()) + "ColorG")));
 				Decals[i].GetComponent<UnityEngine.SpriteRenderer>().color = decalColor;
-				System.Single blue = UnityEngine.PlayerPrefs.GetFloat(((((((CarID).ToString() + (UnityEngine.PlayerPrefs.GetInt("SubCar")).ToString()) + "Decal") + (i).ToString()) + "ColorB")));
 				decalColor = Decals[i].GetComponent<UnityEngine.SpriteRenderer>().color;
-				decalColor.b = blue;
+				decalColor.b = UnityEngine.PlayerPrefs.GetFloat(((((((CarID).ToString() + (UnityEngine.PlayerPrefs.GetInt("SubCar")).ToString()) + "Decal") + (i).ToString()) + "ColorB")));
 				Decals[i].GetComponent<UnityEngine.SpriteRenderer>().color = decalColor;
 			}
 			else
@@ -503,7 +500,7 @@ public class Car : UnityEngine.MonoBehaviour
 	/// Nitrous is single-use per race. It adds NitrousPower to MaxEngineTorque for NitrousLbs / 3
 	/// seconds, so 9 lbs gives 3 s. It then removes exactly that amount and zeroes the lbs.
 	/// </summary>
-	public virtual System.Collections.IEnumerator NOS()
+	public virtual IEnumerator NOS()
 	{
 		// NitrousUsed is set as the burn starts, so a second call during a burn does nothing.
 		if (NitrousPower > 0 && !NitrousUsed)
@@ -539,7 +536,7 @@ public class Car : UnityEngine.MonoBehaviour
 	/// Clutch stays held for ShiftTime after the gear changes, so no drive torque is applied during
 	/// the shift.
 	/// </summary>
-	public virtual System.Collections.IEnumerator GearUp()
+	public virtual IEnumerator GearUp()
 	{
 		if (g < Gear.Length)
 		{
@@ -603,7 +600,7 @@ public class Car : UnityEngine.MonoBehaviour
 				// to gray otherwise. FixedUpdate reads the throttle from its red channel.
 				foreach(UnityEngine.Touch touch in UnityEngine.Input.touches)
 				{
-					if (touch.phase == UnityEngine.TouchPhase.Stationary && GasButton.GetComponent<UnityEngine.GUITexture>().HitTest((UnityEngine.Vector3)touch.position))
+					if (touch.phase == UnityEngine.TouchPhase.Stationary && GasButton.GetComponent<UnityEngine.GUITexture>().HitTest(touch.position))
 					{
 						GasButton.GetComponent<UnityEngine.GUITexture>().color = UnityEngine.Color.Lerp(GasButton.GetComponent<UnityEngine.GUITexture>().color, UnityEngine.Color.white, 0.1f);
 					}
@@ -635,9 +632,9 @@ public class Car : UnityEngine.MonoBehaviour
 		yield break;
 	}
 
-	public virtual void SetPartName(string partname1)
+	public virtual void SetPartName(string partName)
 	{
-		partname = partname1;
+		partname = partName;
 	}
 
 	public virtual void SaveNeon()
@@ -672,49 +669,40 @@ public class Car : UnityEngine.MonoBehaviour
 
 	public virtual void LoadBodyColor()
 	{
-		System.Single red = UnityEngine.PlayerPrefs.GetFloat(((((CarID).ToString() + (UnityEngine.PlayerPrefs.GetInt("SubCar")).ToString()) + "ColorR")));
 		UnityEngine.Color bodyColor = GetComponent<UnityEngine.SpriteRenderer>().color;
-		bodyColor.r = red;
+		bodyColor.r = UnityEngine.PlayerPrefs.GetFloat(((((CarID).ToString() + (UnityEngine.PlayerPrefs.GetInt("SubCar")).ToString()) + "ColorR")));
 		GetComponent<UnityEngine.SpriteRenderer>().color = bodyColor;
-		System.Single green = UnityEngine.PlayerPrefs.GetFloat(((((CarID).ToString() + (UnityEngine.PlayerPrefs.GetInt("SubCar")).ToString()) + "ColorG")));
 		bodyColor = GetComponent<UnityEngine.SpriteRenderer>().color;
-		bodyColor.g = green;
+		bodyColor.g = UnityEngine.PlayerPrefs.GetFloat(((((CarID).ToString() + (UnityEngine.PlayerPrefs.GetInt("SubCar")).ToString()) + "ColorG")));
 		GetComponent<UnityEngine.SpriteRenderer>().color = bodyColor;
-		System.Single blue = UnityEngine.PlayerPrefs.GetFloat(((((CarID).ToString() + (UnityEngine.PlayerPrefs.GetInt("SubCar")).ToString()) + "ColorB")));
 		bodyColor = GetComponent<UnityEngine.SpriteRenderer>().color;
-		bodyColor.b = blue;
+		bodyColor.b = UnityEngine.PlayerPrefs.GetFloat(((((CarID).ToString() + (UnityEngine.PlayerPrefs.GetInt("SubCar")).ToString()) + "ColorB")));
 		GetComponent<UnityEngine.SpriteRenderer>().color = bodyColor;
 	}
 
 	public virtual void LoadNeon()
 	{
-		System.Single red = UnityEngine.PlayerPrefs.GetFloat(((((CarID).ToString() + (UnityEngine.PlayerPrefs.GetInt("SubCar")).ToString()) + "NeonR")));
 		UnityEngine.Color neonColor = Shadow.transform.GetChild(0).GetComponent<UnityEngine.SpriteRenderer>().color;
-		neonColor.r = red;
+		neonColor.r = UnityEngine.PlayerPrefs.GetFloat(((((CarID).ToString() + (UnityEngine.PlayerPrefs.GetInt("SubCar")).ToString()) + "NeonR")));
 		Shadow.transform.GetChild(0).GetComponent<UnityEngine.SpriteRenderer>().color = neonColor;
-		System.Single green = UnityEngine.PlayerPrefs.GetFloat(((((CarID).ToString() + (UnityEngine.PlayerPrefs.GetInt("SubCar")).ToString()) + "NeonG")));
 		neonColor = Shadow.transform.GetChild(0).GetComponent<UnityEngine.SpriteRenderer>().color;
-		neonColor.g = green;
+		neonColor.g = UnityEngine.PlayerPrefs.GetFloat(((((CarID).ToString() + (UnityEngine.PlayerPrefs.GetInt("SubCar")).ToString()) + "NeonG")));
 		Shadow.transform.GetChild(0).GetComponent<UnityEngine.SpriteRenderer>().color = neonColor;
-		System.Single blue = UnityEngine.PlayerPrefs.GetFloat(((((CarID).ToString() + (UnityEngine.PlayerPrefs.GetInt("SubCar")).ToString()) + "NeonB")));
 		neonColor = Shadow.transform.GetChild(0).GetComponent<UnityEngine.SpriteRenderer>().color;
-		neonColor.b = blue;
+		neonColor.b = UnityEngine.PlayerPrefs.GetFloat(((((CarID).ToString() + (UnityEngine.PlayerPrefs.GetInt("SubCar")).ToString()) + "NeonB")));
 		Shadow.transform.GetChild(0).GetComponent<UnityEngine.SpriteRenderer>().color = neonColor;
 	}
 
 	public virtual void LoadGlass()
 	{
-		System.Single red = UnityEngine.PlayerPrefs.GetFloat(((((CarID).ToString() + (UnityEngine.PlayerPrefs.GetInt("SubCar")).ToString()) + "GlassR")));
 		UnityEngine.Color glassColor = Windows.GetComponent<UnityEngine.SpriteRenderer>().color;
-		glassColor.r = red;
+		glassColor.r = UnityEngine.PlayerPrefs.GetFloat(((((CarID).ToString() + (UnityEngine.PlayerPrefs.GetInt("SubCar")).ToString()) + "GlassR")));
 		Windows.GetComponent<UnityEngine.SpriteRenderer>().color = glassColor;
-		System.Single green = UnityEngine.PlayerPrefs.GetFloat(((((CarID).ToString() + (UnityEngine.PlayerPrefs.GetInt("SubCar")).ToString()) + "GlassG")));
 		glassColor = Windows.GetComponent<UnityEngine.SpriteRenderer>().color;
-		glassColor.g = green;
+		glassColor.g = UnityEngine.PlayerPrefs.GetFloat(((((CarID).ToString() + (UnityEngine.PlayerPrefs.GetInt("SubCar")).ToString()) + "GlassG")));
 		Windows.GetComponent<UnityEngine.SpriteRenderer>().color = glassColor;
-		System.Single blue = UnityEngine.PlayerPrefs.GetFloat(((((CarID).ToString() + (UnityEngine.PlayerPrefs.GetInt("SubCar")).ToString()) + "GlassB")));
 		glassColor = Windows.GetComponent<UnityEngine.SpriteRenderer>().color;
-		glassColor.b = blue;
+		glassColor.b = UnityEngine.PlayerPrefs.GetFloat(((((CarID).ToString() + (UnityEngine.PlayerPrefs.GetInt("SubCar")).ToString()) + "GlassB")));
 		Windows.GetComponent<UnityEngine.SpriteRenderer>().color = glassColor;
 	}
 
@@ -751,31 +739,31 @@ public class Car : UnityEngine.MonoBehaviour
 	/// </summary>
 	public virtual void SetTuning(int partid)
 	{
-		System.Int32 frontIndex = 0;
+		int frontIndex = 0;
 		while(frontIndex < FB.Length)
 		{
 			FB[frontIndex].SetActive(false);
 			frontIndex++;
 		}
-		System.Int32 rearIndex = 0;
+		int rearIndex = 0;
 		while(rearIndex < RB.Length)
 		{
 			RB[rearIndex].SetActive(false);
 			rearIndex++;
 		}
-		System.Int32 skirtIndex = 0;
+		int skirtIndex = 0;
 		while(skirtIndex < SS.Length)
 		{
 			SS[skirtIndex].SetActive(false);
 			skirtIndex++;
 		}
-		System.Int32 wingIndex = 0;
+		int wingIndex = 0;
 		while(wingIndex < RW.Length)
 		{
 			RW[wingIndex].SetActive(false);
 			wingIndex++;
 		}
-		System.Int32 exhaustIndex = 0;
+		int exhaustIndex = 0;
 		while(exhaustIndex < Exh.Length)
 		{
 			Exh[exhaustIndex].SetActive(false);
@@ -857,13 +845,11 @@ public class Car : UnityEngine.MonoBehaviour
 		// is released.
 		if (!((-F.angularVelocity / GetComponent<UnityEngine.Rigidbody2D>().velocity.magnitude) <= 400) && !Clutch)
 		{
-			System.Single frontY = F.transform.position.y;
 			UnityEngine.Vector3 frontSmokePosition = FRadialSmoke.transform.position;
-			frontSmokePosition.y = frontY;
+			frontSmokePosition.y = F.transform.position.y;
 			FRadialSmoke.transform.position = frontSmokePosition;
-			System.Single frontX = F.transform.position.x;
 			frontSmokePosition = FRadialSmoke.transform.position;
-			frontSmokePosition.x = frontX;
+			frontSmokePosition.x = F.transform.position.x;
 			FRadialSmoke.transform.position = frontSmokePosition;
 			FRadialSmoke.GetComponent<UnityEngine.SpriteRenderer>().color = UnityEngine.Color.Lerp(FRadialSmoke.GetComponent<UnityEngine.SpriteRenderer>().color, UnityEngine.Color.white, 0.1f);
 			FRadialSmoke.transform.Rotate(0, 0, -100);
@@ -887,13 +873,11 @@ public class Car : UnityEngine.MonoBehaviour
 		}
 		if (!((-R.angularVelocity / GetComponent<UnityEngine.Rigidbody2D>().velocity.magnitude) <= 400) && !Clutch)
 		{
-			System.Single rearY = R.transform.position.y;
 			UnityEngine.Vector3 rearSmokePosition = RRadialSmoke.transform.position;
-			rearSmokePosition.y = rearY;
+			rearSmokePosition.y = R.transform.position.y;
 			RRadialSmoke.transform.position = rearSmokePosition;
-			System.Single rearX = R.transform.position.x;
 			rearSmokePosition = RRadialSmoke.transform.position;
-			rearSmokePosition.x = rearX;
+			rearSmokePosition.x = R.transform.position.x;
 			RRadialSmoke.transform.position = rearSmokePosition;
 			RRadialSmoke.GetComponent<UnityEngine.SpriteRenderer>().color = UnityEngine.Color.Lerp(RRadialSmoke.GetComponent<UnityEngine.SpriteRenderer>().color, UnityEngine.Color.white, 0.1f);
 			RRadialSmoke.transform.Rotate(0, 0, -100);
