@@ -338,9 +338,8 @@ public class HUE : MonoBehaviour
         {
             // new Color(r, g, b) above resets alpha to 1, so glass has to be made half transparent
             // again after every change.
-            float Alpha = 0.5f;
             tempcolor = OutputSpriteRender.color;
-            tempcolor.a = Alpha;
+            tempcolor.a = 0.5f;
             OutputSpriteRender.color = tempcolor;
         }
         if (paintpart == "Rims")

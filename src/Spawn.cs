@@ -16,14 +16,14 @@ public class Spawn : MonoBehaviour
 		{
 			// The same saved car index picks the prefab for both the player and an opponent; an
 			// index outside Cars throws.
-			car = (GameObject)UnityEngine.Object.Instantiate((UnityEngine.Object)Cars[PlayerPrefs.GetInt("Car")], transform.position, transform.rotation);
+			car = (GameObject)Instantiate(Cars[PlayerPrefs.GetInt("Car")], transform.position, transform.rotation);
 			car.GetComponent<Car>().Bot = true;
 			// The difficulty is read only for computer-driven cars.
 			car.GetComponent<Car>().Difficult = PlayerPrefs.GetInt("Difficult");
 		}
 		else
 		{
-			car = (GameObject)UnityEngine.Object.Instantiate((UnityEngine.Object)Cars[PlayerPrefs.GetInt("Car")], transform.position, transform.rotation);
+			car = (GameObject)Instantiate(Cars[PlayerPrefs.GetInt("Car")], transform.position, transform.rotation);
 		}
 	}
 
