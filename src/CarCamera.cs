@@ -26,8 +26,4 @@ public class CarCamera : MonoBehaviour
 			this.transform.position = position;
 		}
 	}
-
-	public virtual void Main()
-	{
-	}
 }

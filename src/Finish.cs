@@ -99,8 +99,4 @@ public class Finish : MonoBehaviour
 	{
 		Application.LoadLevel(0);
 	}
-
-	public virtual void Main()
-	{
-	}
 }

@@ -98,8 +98,4 @@ public class HUD : MonoBehaviour
 			Time100.GetComponent<RectTransform>().anchoredPosition = anchoredPosition;
 		}
 	}
-
-	public virtual void Main()
-	{
-	}
 }

@@ -351,8 +351,4 @@ public class HUE : MonoBehaviour
             Car.GetComponent<Car>().R.GetComponent<SpriteRenderer>().color = Car.GetComponent<Car>().F.GetComponent<SpriteRenderer>().color;
         }
     }
-    public virtual void Main()
-    {
-
-    }
 }
