@@ -143,7 +143,7 @@ public static class Scenes
     /// <summary>A tab whose first child holds two Texts, the label and the price.</summary>
     static GameObject Tab(string name, float hiddenY)
     {
-        GameObject tab = Ui(name, null, 0, hiddenY, 1280, 720);
+        GameObject tab = Ui(name, null, 0, hiddenY, Screen.width, Screen.height);
         GameObject button = Ui(name + "Button", tab.transform, 540, 40, 200, 60);
         Label(name + "Label", button.transform);
         Label(name + "Price", button.transform);
@@ -162,23 +162,23 @@ public static class Scenes
         garage.Spawn = MakeSpawn("Spawn", false, 0).gameObject;
         Make("PlayerGround", null).transform.position = new Vector3(0, -2, 0);
         garage.Cam = Make("Camera", null, typeof(Blur));
-        garage.Arrows = Hidden(Ui("Arrows", null, 0, 300, 1280, 100));
+        garage.Arrows = Hidden(Ui("Arrows", null, 0, 300, Screen.width, 100));
         garage.VisualButton = Ui("VisualButton", null, -120, 0);
-        garage.VisualTab = Ui("VisualTab", null, 0, hidden, 1280, 720);
+        garage.VisualTab = Ui("VisualTab", null, 0, hidden, Screen.width, Screen.height);
         garage.EngineButton = Ui("EngineButton", null, 120, 0);
-        garage.EngineTab = Ui("EngineTab", null, 0, -hidden, 1280, 720);
+        garage.EngineTab = Ui("EngineTab", null, 0, -hidden, Screen.width, Screen.height);
         garage.RaceButton = Ui("RaceButton", null, 0, 100);
-        garage.RaceTab = Ui("RaceTab", null, 0, hidden, 1280, 720);
+        garage.RaceTab = Ui("RaceTab", null, 0, hidden, Screen.width, Screen.height);
         garage.GarageButton = Ui("GarageButton", null, 0, -100);
         garage.GarageTab = Tab("GarageTab", -hidden);
-        garage.BarUp = Ui("BarUp", null, 0, -50, 1280, 50);
-        garage.BarDown = Ui("BarDown", null, 0, 50, 1280, 50);
+        garage.BarUp = Ui("BarUp", null, 0, -50, Screen.width, 50);
+        garage.BarDown = Ui("BarDown", null, 0, 50, Screen.width, 50);
         garage.TuningTab = Tab("TuningTab", -hidden);
         garage.HUE = BuildPicker(garage.gameObject);
         GameObject dialog = Ui("EngineDialog", null, 0, Screen.width * 1.5f, 500, 300);
         garage.EngineDialog = dialog;
         garage.EngineStages = new GameObject[7];
-        for (int i = 0; i < 7; i++)
+        for (int i = 0; i < garage.EngineStages.Length; i++)
             garage.EngineStages[i] = Ui("Stage" + i, dialog.transform, 20 + i * 40, 20, 30, 30);
         string[] parts = { "Head", "Pistons", "Exhaust", "Intake", "Turbo", "NOS", "Intercooler" };
         garage.EngineParts = new GameObject[parts.Length];
@@ -190,7 +190,7 @@ public static class Scenes
         garage.EngineDownGrade = Ui("EngineDownGrade", dialog.transform, 400, 20);
         garage.EngineUpGradeHP = Label("EngineUpGradeHP", garage.EngineUpGrade.transform);
         garage.EngineDownGradeHP = Label("EngineDownGradeHP", garage.EngineDownGrade.transform);
-        garage.DecalsTab = Ui("DecalsTab", null, 0, -Screen.width * 1.5f, 1280, 720);
+        garage.DecalsTab = Ui("DecalsTab", null, 0, -Screen.width * 1.5f, Screen.width, Screen.height);
         garage.RemoveDecalButton = Hidden(Ui("RemoveDecalButton", garage.DecalsTab.transform, 600, 40));
     }
 
@@ -230,7 +230,7 @@ public static class Scenes
         Label("Time100Text", hud.Time100.transform);
         var finish = Ui("Finish", null, 0, Screen.height * 1.2f, 600, 400, typeof(Finish)).GetComponent<Finish>();
         finish.Stars = new GameObject[3];
-        for (int i = 0; i < 3; i++)
+        for (int i = 0; i < finish.Stars.Length; i++)
             finish.Stars[i] = Hidden(Ui("Star" + (i + 1), finish.transform, 100 + i * 100, 250, 80, 80));
         finish.WinText = Label("WinText", finish.transform);
         finish.PrizeText = Label("PrizeText", finish.transform);
