@@ -35,7 +35,7 @@ static class Play
     {
         Do("send Garage GoRace " + difficulty, "wait 0.02");
         float time = 0;
-        for (; time < seconds && !Car().Finish; time += 0.02f)
+        for (; time < seconds && !Car().Finish; time += Host.FixedStep)
             Do(GameObject.Find("ShiftLED") != null ? "key A" : "wait 0.02");
         return time;
     }

@@ -138,7 +138,7 @@ public class RaceTests
         var needle = GameObject.Find("HUD").GetComponent<RectTransform>();
         var hud = needle.GetComponent<HUD>();
         bool lit = false, panel = false;
-        for (float time = 0; time < 25; time += 0.02f)
+        for (float time = 0; time < 25; time += Host.FixedStep)
         {
             // The HUD and camera run before the car in each frame, so it shows what the car was before it.
             float pitch = Pitch(car), rpm = pitch * 9000, speed = car.Speed, x = car.transform.position.x, time100 = car.Time100;
