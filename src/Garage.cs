@@ -575,7 +575,7 @@ public class Garage : MonoBehaviour
             Arrows.SetActive(false);
             Car.GetComponent<Car>().ClearShopDecals();
         }
-        else if ((Visual || Engine || Race || bf || Tuning))
+        else if (Visual || Engine || Race || bf || Tuning)
         {
             // Leaving the car browser goes back to the active car, the one Drive last saved.
             if (bf)
