@@ -25,9 +25,9 @@ public class HUD : MonoBehaviour
 		Vector2 sizeDelta = GetComponent<RectTransform>().sizeDelta;
 		sizeDelta.y = Screen.height / 2.3f;
 		GetComponent<RectTransform>().sizeDelta = sizeDelta;
-		Vector2 timeSize = Time100.GetComponent<RectTransform>().sizeDelta;
-		timeSize.y = Screen.height / 5f;
-		Time100.GetComponent<RectTransform>().sizeDelta = timeSize;
+		Vector2 time100Size = Time100.GetComponent<RectTransform>().sizeDelta;
+		time100Size.y = Screen.height / 5f;
+		Time100.GetComponent<RectTransform>().sizeDelta = time100Size;
 		Vector2 anchoredPosition = Time100.GetComponent<RectTransform>().anchoredPosition;
 		anchoredPosition.x = Screen.height / 6.2f;
 		Time100.GetComponent<RectTransform>().anchoredPosition = anchoredPosition;
